@@ -6,6 +6,8 @@ namespace AldaVo
 {
     class ModelerBase
     {
+        protected const double MathPi = Math.PI;
+
         protected Color bodyColor = ModelerBase.BlackColor;
         protected Color markColor = ModelerBase.WhiteColor;
         protected Color pinColor = ModelerBase.WhiteColor;
@@ -147,7 +149,7 @@ namespace AldaVo
                     break;
             }
             m_shapeManager.TransformShape(tetraShape, transform);
-            shape = m_shapeManager.CreateBoolShape(shape, tetraShape, BooleanOperation.eSubtract);
+            shape = m_shapeManager.CreateBoolShape(shape, tetraShape, BooleanOperation.eCut);
         }
 
         protected void AddHoleToShape(ref OCCShape shape, double holeRadius, double holeHeight, Transform holeTrsf)
@@ -160,7 +162,7 @@ namespace AldaVo
             m_shapeManager.TransformShape(holdShape, holeTrsf);
             if (m_shapeManager.IsValid(holdShape))
             {
-                shape = m_shapeManager.CreateBoolShape(shape, holdShape, BooleanOperation.eSubtract);
+                shape = m_shapeManager.CreateBoolShape(shape, holdShape, BooleanOperation.eCut);
             }
         }
 
@@ -204,8 +206,8 @@ namespace AldaVo
                 m_shapeManager.AddToMainShape(baseShape, mainBoxShape);
             }
 
-            var topMidFace = m_shapeManager.GetFaceFromBox(mainBoxShape, BoxFace.eTop);
-            var midBottomFace = m_shapeManager.GetFaceFromBox(mainBoxShape, BoxFace.eBottom);
+            var topMidFace = m_shapeManager.GetFaceFromBox(mainBoxShape, BoxFace.eBottom);
+            var midBottomFace = m_shapeManager.GetFaceFromBox(mainBoxShape, BoxFace.eTop);
             if (midZSize == 0)
             {
                 midBottomFace = topMidFace;

@@ -224,7 +224,7 @@ namespace AldaVo.Modeler
 
                 m_shapeManager.TransformShape(thermalBody, transform);
 
-                body = m_shapeManager.CreateBoolShape(body, thermalBody, BooleanOperation.Diff);
+                body = m_shapeManager.CreateBoolShape(body, thermalBody, BooleanOperation.eCut);
 
                 m_document.AddShape(thermalBody);
 

@@ -70,7 +70,7 @@ namespace AldaVo.Modeler
                 
                 if (m_shapeManager.IsValid(cylinder))
                 {
-                    bodyShape = m_shapeManager.CreateBoolShape(bodyShape, cylinder, BooleanOperation.Diff);
+                    bodyShape = m_shapeManager.CreateBoolShape(bodyShape, cylinder, BooleanOperation.eCut);
                 }
 
                 Point3D ptTopHoleCircle = new Point3D(toTop, m_modelDefinition.BodyLength - toBottom, m_modelDefinition.Height - m_modelDefinition.GetHoleHeight() + 0.001);
@@ -140,7 +140,7 @@ namespace AldaVo.Modeler
                 pinHeightFace = m_shapeManager.CreatePrism(pinHeightFace, new Vec3D(-pinHeight, 0, 0));
             }
 
-            OCCShape leadSpans = m_shapeManager.CreateBoolShape(pinLGFace, pinHeightFace, BooleanOperation.Bool_Union);
+            OCCShape leadSpans = m_shapeManager.CreateBoolShape(pinLGFace, pinHeightFace, BooleanOperation.eUnion);
 
             if (m_shapeManager.IsValid(leadSpans))
             {

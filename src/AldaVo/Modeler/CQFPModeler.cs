@@ -72,7 +72,7 @@ namespace AldaVo.Modeler
 
                 m_shapeManager.TransformShape(refShape, trsfLoc);
 
-                bodyShape = m_shapeManager.CreateBoolShape(bodyShape, refShape, BooleanOperation.Cut);
+                bodyShape = m_shapeManager.CreateBoolShape(bodyShape, refShape, BooleanOperation.eCut);
             }
 
             // add cad product

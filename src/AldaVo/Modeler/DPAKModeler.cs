@@ -85,7 +85,7 @@ namespace AldaVo.Modeler
                 if (m_shapeManager.IsValid(holeShape))
                 {
                     // Remove the Hole
-                    bodyShape = m_shapeManager.CreateBoolShape(bodyShape, holeShape, BooleanOperation.Cut);
+                    bodyShape = m_shapeManager.CreateBoolShape(bodyShape, holeShape, BooleanOperation.eCut);
 
                 }
 

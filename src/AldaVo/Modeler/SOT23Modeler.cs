@@ -223,14 +223,14 @@ namespace AldaVo.Modeler
             posture.SetTranslate(new Vec3D(0,0, standHeight+ botBody));
             m_shapeManager.TransformShape(oriBody, posture);
 
-            OCCShape drafTopFace = m_shapeManager.GetFaceFromBox(oriBody, BoxFace.BoxFace_front);
-            OCCShape drafBotFace = m_shapeManager.GetFaceFromBox(oriBody, BoxFace.BoxFace_back);
+            OCCShape drafTopFace = m_shapeManager.GetFaceFromBox(oriBody, BoxFace.eTop);
+            OCCShape drafBotFace = m_shapeManager.GetFaceFromBox(oriBody, BoxFace.eBottom);
 
             OCCShape drafTopBody = m_shapeManager.CreateDraftShape(drafTopFace, new Vec3D(0, 0, topBody), draft);
             OCCShape drafBotBody = m_shapeManager.CreateDraftShape(drafBotFace, new Vec3D(0, 0, -botBody), draft);
 
-            OCCShape newBody = m_shapeManager.CreateBoolShape(drafTopBody, oriBody, BooleanOperation.BO_UNION);
-            newBody = m_shapeManager.CreateBoolShape(newBody, drafBotBody, BooleanOperation.BO_UNION);
+            OCCShape newBody = m_shapeManager.CreateBoolShape(drafTopBody, oriBody, BooleanOperation.eUnion);
+            newBody = m_shapeManager.CreateBoolShape(newBody, drafBotBody, BooleanOperation.eUnion);
             if (fillet > 0 && fillet <= midBody)
                 m_shapeManager.FilletShape(newBody, fillet);
             

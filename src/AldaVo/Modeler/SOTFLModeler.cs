@@ -113,7 +113,7 @@ namespace AldaVo.Modeler
 
                 OCCShape pinMark = m_shapeManager.CreateCylinder(mid2, m_modelDefinition.GetHoleRadius(), new Vec3D(0, 0, m_modelDefinition.GetHoleHeight()));
                 if (m_shapeManager.IsValid(pinMark))
-                    baseBody = m_shapeManager.CreateBoolShape(baseBody, pinMark, BooleanOperation.BO_CUT);
+                    baseBody = m_shapeManager.CreateBoolShape(baseBody, pinMark, BooleanOperation.eCut);
 
                 Point3D mid3 = new Point3D(toLeft2, m_modelDefinition.BodyLength - toTop2, m_modelDefinition.Height - m_modelDefinition.GetHoleHeight() + 0.001);
                 OCCShape cirMarker = m_shapeManager.CreateCircle(mid3, m_modelDefinition.GetHoleRadius(), new Vec3D(0, 0, 1));

@@ -109,7 +109,7 @@ namespace AldaVo.Modeler
         {
             OCCShape pin1 = m_shapeManager.CreateBox(_leadThiickness, _modelDefinition.LeadLength, _modelDefinition.Height/2);
             OCCShape pin2 = m_shapeManager.CreateBox(_modelDefinition.LeadWidth, _modelDefinition.LeadLength, _leadThiickness);
-            pin1 = m_shapeManager.CreateBoolShape(pin1, pin2, BooleanOperation.BO_UNION);
+            pin1 = m_shapeManager.CreateBoolShape(pin1, pin2, BooleanOperation.eUnion);
 
             m_document.AddShape(pin1);
             m_document.SetShapeName(pin1, "pin");

@@ -104,7 +104,7 @@ namespace AldaVo
                 fillet);
 
             OCCShape extraBox = m_shapeManager.CreateBox(extraWidth, ySize, bottomZSise);
-            var extraFaceBack = m_shapeManager.GetFaceFromBox(extraBox, BoxFace.FRONT);
+            var extraFaceBack = m_shapeManager.GetFaceFromBox(extraBox, BoxFace.eTop);
             extraBox = m_shapeManager.CreateDraftShape(extraFaceBack, new Vec3D(0, 0, -bottomZSise - extraHeight), draftAngle);
 
             Transform moveShape = new Transform();
@@ -112,7 +112,7 @@ namespace AldaVo
             
             m_shapeManager.TransformShape(extraBox, moveShape);
 
-            return m_shapeManager.CreateBoolShape(bodyShape, extraBox, BooleanOperation.FUSION);
+            return m_shapeManager.CreateBoolShape(bodyShape, extraBox, BooleanOperation.eUnion);
         }
 
         /// <summary>

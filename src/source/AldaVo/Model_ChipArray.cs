@@ -158,8 +158,8 @@ namespace AldaVo
             trsf3.Multiply(trsf);
             m_shapeManager.TransformShape(sub2, trsf3);
 
-            body = m_shapeManager.CreateBoolShape(body, sub1, BooleanOperation.Cut);
-            body = m_shapeManager.CreateBoolShape(body, sub2, BooleanOperation.Cut);
+            body = m_shapeManager.CreateBoolShape(body, sub1, BooleanOperation.eCut);
+            body = m_shapeManager.CreateBoolShape(body, sub2, BooleanOperation.eCut);
 
             return body;
         }
@@ -186,8 +186,8 @@ namespace AldaVo
                 OCCShape p2 = m_shapeManager.CreatePrism(w1, new Vec3D(thickness, 0.0, 0.0));
                 OCCShape p3 = m_shapeManager.CreatePrism(w, new Vec3D(0.0, 0.0, thickness));
 
-                s = m_shapeManager.CreateBoolShape(p1, p2, BooleanOperation.Fuse);
-                s = m_shapeManager.CreateBoolShape(s, p3, BooleanOperation.Fuse);
+                s = m_shapeManager.CreateBoolShape(p1, p2, BooleanOperation.eUnion);
+                s = m_shapeManager.CreateBoolShape(s, p3, BooleanOperation.eUnion);
             }
             else
             {
@@ -224,9 +224,9 @@ namespace AldaVo
                 OCCShape p2 = m_shapeManager.CreatePrism(w1, new Vec3D(thickness, 0.0, 0.0));
                 OCCShape p3 = m_shapeManager.CreatePrism(w, new Vec3D(0.0, 0.0, thickness));
 
-                s = m_shapeManager.CreateBoolShape(p1, p2, BooleanOperation.Fuse);
+                s = m_shapeManager.CreateBoolShape(p1, p2, BooleanOperation.eUnion);
 
-                s = m_shapeManager.CreateBoolShape(s, p3, BooleanOperation.Fuse);
+                s = m_shapeManager.CreateBoolShape(s, p3, BooleanOperation.eUnion);
 
             }
             else
@@ -325,7 +325,7 @@ namespace AldaVo
 
 
 
-            OCCShape result = m_shapeManager.CreateBoolShape(bodyN, bodyLead, BooleanOperation.Cut);
+            OCCShape result = m_shapeManager.CreateBoolShape(bodyN, bodyLead, BooleanOperation.eCut);
 
             return result;
         }
@@ -592,7 +592,7 @@ namespace AldaVo
 
             OCCShape bodyN = m_shapeManager.CreateBox(xSize, ySize, zSize);
 
-            OCCShape result = m_shapeManager.CreateBoolShape(bodyN, bodyLead, BooleanOperation.Cut);
+            OCCShape result = m_shapeManager.CreateBoolShape(bodyN, bodyLead, BooleanOperation.eCut);
 
             return result;
         }
@@ -613,7 +613,7 @@ namespace AldaVo
             {
                 OCCShape cylinder = m_shapeManager.CreateCylinder(cylinderR, m_modelDefinition.Height);
 
-                lead = m_shapeManager.CreateBoolShape(lead, cylinder, BooleanOperation.Cut);
+                lead = m_shapeManager.CreateBoolShape(lead, cylinder, BooleanOperation.eCut);
             }
 
 

@@ -70,7 +70,7 @@ namespace AldaVo.Modeler
                     new Vec3D(0, 0, m_modelDefinition.GetHoleHeight()));
                 if (m_shapeManager.IsValid(hole))
                 {
-                    body = m_shapeManager.CreateBoolShape(body, hole, BooleanOperation.SUBTRACT);
+                    body = m_shapeManager.CreateBoolShape(body, hole, BooleanOperation.eCut);
                 }
 
                 Point3D center1Hole = new Point3D(fLeft,
@@ -323,10 +323,10 @@ namespace AldaVo.Modeler
             double dDraftAngle = _modelDefinition.DraftAngle;
             OCCShape oBox = m_shapeManager.CreateBox(dWidth, dLength, dHeight);
 
-            OCCShape oFace = m_shapeManager.GetFaceFromBox(oBox, BoxFace.BACK);
+            OCCShape oFace = m_shapeManager.GetFaceFromBox(oBox, BoxFace.eBottom);
             oBox = m_shapeManager.CreateDraftShape(oFace, new Vec3D(0, 0, dHeight), dDraftAngle);
 
-            oBox = leaders.Aggregate(oBox, (current, leader) => m_shapeManager.CreateBoolShape(current, leader, BooleanOperation.SUBTRACT));
+            oBox = leaders.Aggregate(oBox, (current, leader) => m_shapeManager.CreateBoolShape(current, leader, BooleanOperation.eCut));
 
             if (_modelDefinition.Fillet > 0)
             {
@@ -357,7 +357,7 @@ namespace AldaVo.Modeler
             OCCShape face = m_shapeManager.CreateFace(pl);
             OCCShape cutPool = m_shapeManager.CreateDraftShape(face, new Vec3D(0, 0, _modelDefinition.LeadThickness), 0.0);
 
-            tab = m_shapeManager.CreateBoolShape(tab, cutPool, BooleanOperation.SUBTRACT);
+            tab = m_shapeManager.CreateBoolShape(tab, cutPool, BooleanOperation.eCut);
 
             Transform trsf = new Transform();
             Transform trsf1 = new Transform();
@@ -366,21 +366,21 @@ namespace AldaVo.Modeler
             trsf.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI / 2);
             trsf1.Multiply(trsf);
             m_shapeManager.TransformShape(newCutPool, trsf1);
-            tab = m_shapeManager.CreateBoolShape(tab, newCutPool, BooleanOperation.SUBTRACT);
+            tab = m_shapeManager.CreateBoolShape(tab, newCutPool, BooleanOperation.eCut);
 
             newCutPool = m_shapeManager.CreateCopy(cutPool);
             trsf1.SetTranslate(new Vec3D(_modelDefinition.TabWidth, _modelDefinition.TabLength, 0));
             trsf.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI);
             trsf1.Multiply(trsf);
             m_shapeManager.TransformShape(newCutPool, trsf1);
-            tab = m_shapeManager.CreateBoolShape(tab, newCutPool, BooleanOperation.SUBTRACT);
+            tab = m_shapeManager.CreateBoolShape(tab, newCutPool, BooleanOperation.eCut);
 
             newCutPool = m_shapeManager.CreateCopy(cutPool);
             trsf1.SetTranslate(new Vec3D(0, _modelDefinition.TabLength, 0));
             trsf.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI * 1.5);
             trsf1.Multiply(trsf);
             m_shapeManager.TransformShape(newCutPool, trsf1);
-            tab = m_shapeManager.CreateBoolShape(tab, newCutPool, BooleanOperation.SUBTRACT);
+            tab = m_shapeManager.CreateBoolShape(tab, newCutPool, BooleanOperation.eCut);
             return tab;
         }
 
@@ -401,7 +401,7 @@ namespace AldaVo.Modeler
             m_shapeManager.TransformShape(tab, lowerTransform);
 
             // lead前后对换，并旋转90度，挪到指定位置
-            OCCShape bColumn = m_shapeManager.CreateBoolShape(lead, tab, BooleanOperation.FUSION);
+            OCCShape bColumn = m_shapeManager.CreateBoolShape(lead, tab, BooleanOperation.eUnion);
             Transform rTrasnform = new Transform();
             rTrasnform.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), -Math.PI / 2);
             Transform lTrasnform = new Transform();

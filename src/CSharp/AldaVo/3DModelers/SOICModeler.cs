@@ -61,14 +61,14 @@ namespace AldaVo
             shapeToBot.SetTranslate(new ADOCCWrapper.Vec3D(0, 0, StandoffHeight + BotBodyHeight));
             m_shapeManager.TransformShape(midBody, shapeToBot);
 
-            ADOCCWrapper.OCCShape topFaceMidBody = m_shapeManager.GetFaceFromBox(midBody, BoxFace.bfTop);
-            ADOCCWrapper.OCCShape botFaceMidBody = m_shapeManager.GetFaceFromBox(midBody, BoxFace.bfBottom);
+            ADOCCWrapper.OCCShape topFaceMidBody = m_shapeManager.GetFaceFromBox(midBody, BoxFace.eTop);
+            ADOCCWrapper.OCCShape botFaceMidBody = m_shapeManager.GetFaceFromBox(midBody, BoxFace.eBottom);
 
             ADOCCWrapper.OCCShape topBody = m_shapeManager.CreateDraftShape(topFaceMidBody, new ADOCCWrapper.Vec3D(0, 0, TopBodyHeight), DraftAngle);
             ADOCCWrapper.OCCShape botBody = m_shapeManager.CreateDraftShape(botFaceMidBody, new ADOCCWrapper.Vec3D(0, 0, -BotBodyHeight), DraftAngle);
 
-            ADOCCWrapper.OCCShape finalBody = m_shapeManager.CreateBoolShape(topBody, midBody, BooleanOperation.boFuse);
-            finalBody = m_shapeManager.CreateBoolShape(finalBody, botBody, BooleanOperation.boFuse);
+            ADOCCWrapper.OCCShape finalBody = m_shapeManager.CreateBoolShape(topBody, midBody, BooleanOperation.eUnion);
+            finalBody = m_shapeManager.CreateBoolShape(finalBody, botBody, BooleanOperation.eUnion);
 
             if (Chamfer > 0 && Chamfer < BodyWidth && Chamfer < TopBodyHeight)
             {
@@ -82,7 +82,7 @@ namespace AldaVo
 
                 ADOCCWrapper.OCCShape chamferLeftTopPrism = m_shapeManager.CreatePrism(chamferLeftTopProfile, new ADOCCWrapper.Vec3D(0, BodyLength, 0));
 
-                finalBody = m_shapeManager.CreateBoolShape(finalBody, chamferLeftTopPrism, BooleanOperation.boCut);
+                finalBody = m_shapeManager.CreateBoolShape(finalBody, chamferLeftTopPrism, BooleanOperation.eCut);
             }
 
             if (Fillet > 0 && Fillet <= MidBodyHeight) //Fillet in middle body
@@ -97,7 +97,7 @@ namespace AldaVo
 
                 if (m_shapeManager.IsValid(holeShape))
                 {
-                    finalBody = m_shapeManager.CreateBoolShape(finalBody, holeShape, BooleanOperation.boCut);
+                    finalBody = m_shapeManager.CreateBoolShape(finalBody, holeShape, BooleanOperation.eCut);
                 }
 
                 ADOCCWrapper.OCCShape holeTopCylinder = m_shapeManager.CreateCircle(HoleBotCenter, HoleRadius, new ADOCCWrapper.Vec3D(0, 0, 1));

@@ -42,7 +42,7 @@ namespace AldaVo.Modeler
                 _modelDefinition.LeadWidth / 2,
                 new Vec3D(0, 0, _modelDefinition.PackageHeight));
 
-            pin = m_shapeManager.CreateBoolShape(pin, pinCylinder, BooleanOperation.BOP_CUT);
+            pin = m_shapeManager.CreateBoolShape(pin, pinCylinder, BooleanOperation.eCut);
 
 
             Transform center = new Transform();
@@ -147,7 +147,7 @@ namespace AldaVo.Modeler
                     new Point3D(initX + i * _modelDefinition.Pitch, 0, 0),
                     _modelDefinition.LeadWidth / 2,
                     new Vec3D(0, 0, _modelDefinition.Height));
-                body = m_shapeManager.CreateBoolShape(body, cutCylinder, BooleanOperation.BOP_CUT);
+                body = m_shapeManager.CreateBoolShape(body, cutCylinder, BooleanOperation.eCut);
 
                 Transform move = new Transform();
                 move.SetTranslate(new Vec3D(0, _modelDefinition.BodyLength, 0));
@@ -155,7 +155,7 @@ namespace AldaVo.Modeler
                 OCCShape copy = m_shapeManager.CreateCopy(cutCylinder);
                 m_shapeManager.TransformShape(copy, move);
 
-                body = m_shapeManager.CreateBoolShape(body, copy, BooleanOperation.BOP_CUT);
+                body = m_shapeManager.CreateBoolShape(body, copy, BooleanOperation.eCut);
             }
 
             double initY = (_modelDefinition.BodyLength - ((_modelDefinition.PinCountD - 1) * _modelDefinition.Pitch + _modelDefinition.LeadWidth)) / 2 + _modelDefinition.LeadWidth / 2;
@@ -165,7 +165,7 @@ namespace AldaVo.Modeler
                 new Point3D(0, initY + i * _modelDefinition.Pitch, 0),
                 _modelDefinition.LeadWidth / 2,
                 new Vec3D(0, 0, _modelDefinition.Height));
-                body = m_shapeManager.CreateBoolShape(body, cilinder, BooleanOperation.BOP_CUT);
+                body = m_shapeManager.CreateBoolShape(body, cilinder, BooleanOperation.eCut);
 
                 Transform move = new Transform();
                 move.SetTranslate(new Vec3D(_modelDefinition.BodyWidth, 0, 0));
@@ -173,7 +173,7 @@ namespace AldaVo.Modeler
                 OCCShape copy = m_shapeManager.CreateCopy(cilinder);
                 m_shapeManager.TransformShape(copy, move);
 
-                body = m_shapeManager.CreateBoolShape(body, copy, BooleanOperation.BOP_CUT);
+                body = m_shapeManager.CreateBoolShape(body, copy, BooleanOperation.eCut);
             }
 
             return body;
@@ -192,13 +192,13 @@ namespace AldaVo.Modeler
 
             OCCShape markerShape = m_shapeManager.CreateDraftShape(m_shapeManager.CreateFace(points), new Vec3D(0, 0, _modelDefinition.Height), 0);
 
-            body = m_shapeManager.CreateBoolShape(body, markerShape, BooleanOperation.BOP_CUT);
+            body = m_shapeManager.CreateBoolShape(body, markerShape, BooleanOperation.eCut);
 
             body = CutCylinders(body);
 
             body = leaders.Aggregate(
                 body,
-                (current, leader) => m_shapeManager.CreateBoolShape(current, leader, BooleanOperation.BOP_CUT)
+                (current, leader) => m_shapeManager.CreateBoolShape(current, leader, BooleanOperation.eCut)
                 );
 
             if ((_modelDefinition.ThermalLength > 0) && (_modelDefinition.ThermalWidth > 0))
@@ -210,7 +210,7 @@ namespace AldaVo.Modeler
 
                 m_shapeManager.TransformShape(termalShape, thermalOffset);
 
-                body = m_shapeManager.CreateBoolShape(body, termalShape, BooleanOperation.BOP_CUT);
+                body = m_shapeManager.CreateBoolShape(body, termalShape, BooleanOperation.eCut);
 
                 //add thermal pad shape to the document
                 m_document.AddShape(termalShape);

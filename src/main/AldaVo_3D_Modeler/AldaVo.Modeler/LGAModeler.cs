@@ -100,7 +100,7 @@ namespace AldaVo.Modeler
                 OCCShape cilinderShape = m_shapeManager.CreateCylinder(cilinderP, _modelDefinition.GetHoleRadius(), new Vec3D(0, 0, _modelDefinition.GetHoleHeight()));
                 if (m_shapeManager.IsValid(cilinderShape))
                 {
-                    body = m_shapeManager.CreateBoolShape(body, cilinderShape, BooleanOperation.BOP_CUT);
+                    body = m_shapeManager.CreateBoolShape(body, cilinderShape, BooleanOperation.eCut);
                 }
                 
 

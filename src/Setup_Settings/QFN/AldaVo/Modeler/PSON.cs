@@ -106,7 +106,7 @@ namespace AldaVo.Modeler
                 OCCShape pin1Area = m_shapeManager.CreateCylinder(holePos, m_modelDefinition.GetHoleRadius(), new Vec3D(0, 0, m_modelDefinition.GetHoleHeight()));
                 if (m_shapeManager.IsValid(pin1Area))
                 {
-                    shape = m_shapeManager.CreateBoolShape(shape, pin1Area, BooleanOperation.Cut);
+                    shape = m_shapeManager.CreateBoolShape(shape, pin1Area, BooleanOperation.eCut);
                 }
                 //one more shape for face
                 Point3D holePos2 = new Point3D(m_modelDefinition.GetHoleToLeft(), m_modelDefinition.BodyLength - m_modelDefinition.GetHoleToTop(),

@@ -269,14 +269,14 @@ namespace AldaVo
             transform.SetTranslate(new Vec3D(0, 0, standoffHeight + botBodyHeight));
             m_shapeManager.TransformShape(shape, transform);
 
-            OCCShape botface = m_shapeManager.GetFaceFromBox(shape, BoxFace.Bottom);
-            OCCShape topface = m_shapeManager.GetFaceFromBox(shape, BoxFace.Top);
+            OCCShape botface = m_shapeManager.GetFaceFromBox(shape, BoxFace.eTop);
+            OCCShape topface = m_shapeManager.GetFaceFromBox(shape, BoxFace.eBottom);
 
             OCCShape topShape = m_shapeManager.CreateDraftShape(botface, new Vec3D(0, 0, topBodyHeight), draftAngle);//first argument will modify input shape.but bool operation which create a new shape
             OCCShape botShape = m_shapeManager.CreateDraftShape(topface, new Vec3D(0, 0, -botBodyHeight), draftAngle);
 
-            OCCShape resultShape = m_shapeManager.CreateBoolShape(topShape, shape, BooleanOperation.Union);
-            resultShape = m_shapeManager.CreateBoolShape(resultShape, botShape, BooleanOperation.Union);
+            OCCShape resultShape = m_shapeManager.CreateBoolShape(topShape, shape, BooleanOperation.eUnion);
+            resultShape = m_shapeManager.CreateBoolShape(resultShape, botShape, BooleanOperation.eUnion);
 
             //fillet?
             if (fillet > 0 && fillet <= midBodyHeight)
@@ -291,7 +291,7 @@ namespace AldaVo
                 OCCShape pin1Area = m_shapeManager.CreateCylinder(holePos, holeRadius, new Vec3D(0, 0, holeHeight));
                 if (m_shapeManager.IsValid(pin1Area))
                 {
-                    resultShape = m_shapeManager.CreateBoolShape(resultShape, pin1Area, BooleanOperation.Cut);
+                    resultShape = m_shapeManager.CreateBoolShape(resultShape, pin1Area, BooleanOperation.eCut);
                 }
                 //one more shape for face
                 OCCShape circle = m_shapeManager.CreateCircle(holePos, holeRadius, new Vec3D(0, 0, 1));
