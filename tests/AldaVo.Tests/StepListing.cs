@@ -24,6 +24,14 @@ namespace AldaVo.Tests
         public double CenterY => (Min[1] + Max[1]) / 2;
         public double SizeX => Max[0] - Min[0];
         public double SizeY => Max[1] - Min[1];
+
+        /// <summary>
+        /// Asserts the part's box: xmin ymin zmin xmax ymax zmax, to a thousandth of a mm.
+        /// </summary>
+        public void AssertBox(params double[] box)
+        {
+            Assert.Equal(box.Select(v => Math.Round(v, 3)), Min.Concat(Max).Select(v => Math.Round(v, 3)));
+        }
     }
 
     static class StepListing

@@ -172,7 +172,7 @@ namespace AldaVo.Modeler
             m_document.AddShape(assembly, BaseBodyShape, trsf);
 
             m_document.AddShape(cylinderShape, "cylinder", 0.8, 0.8, 0.8);
-            m_document.AddShape(assembly, cylinderShape, new Transform());
+            m_document.AddShape(assembly, cylinderShape, trsf);
 
             // mark
             OCCShape markShape = CreateMark(cylinderRadius - m_modelDefinition.FilletRadius, new Point3D(0, 0, m_modelDefinition.Height + 0.001));

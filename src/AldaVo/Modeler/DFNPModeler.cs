@@ -107,7 +107,7 @@ namespace AldaVo.Modeler
         private void SetPairPinsAtTop(OCCShape body)
         {
             double xOffset = _modelDefinition.BodyWidth / 2 + _modelDefinition.Pitch1 - _modelDefinition.Pitch2 -
-                _modelDefinition.LeadLentgh2 / 2;
+                _modelDefinition.LeadLentgh1 / 2;
             double YOffset = _modelDefinition.BodyLength / 2 + -_modelDefinition.Pitch / 2 - _modelDefinition.LeadWidth1 / 2;
             // Left Pin
             AddReferenceShape(xOffset, YOffset, body);
@@ -118,7 +118,7 @@ namespace AldaVo.Modeler
         private void SetPairPinsAtBottom(OCCShape body)
         {
             double xOffset = _modelDefinition.BodyWidth / 2 - _modelDefinition.Pitch1 + _modelDefinition.Pitch2 -
-                _modelDefinition.LeadLentgh2 / 2;
+                _modelDefinition.LeadLentgh1 / 2;
             double YOffset = _modelDefinition.BodyLength / 2 - _modelDefinition.Pitch / 2 - _modelDefinition.LeadWidth1 / 2;
             AddReferenceShape(xOffset, YOffset, body);
 

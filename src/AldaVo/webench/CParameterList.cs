@@ -135,17 +135,13 @@ namespace IXTEVIO
             bool isNewName = true;
             int nameStart = 0;
             string name = "";
-            for (int i = 0; i < argState.Length; i++)
+            for (int i = 0; i <= argState.Length; i++)
             {
-                char c = argState[i];
-                if (c == '|' || i == argState.Length - 1)
+                char c = i < argState.Length ? argState[i] : '|';    // the end closes the last value as a '|' would
+                if (c == '|')
                 {
                     if (!isNewName)
                     {
-                        if (i == argState.Length - 1)
-                        {
-                            i++;
-                        }
                         string value = argState.Substring(nameStart, i - nameStart);
                         SetStateAddParameter(name, value);
                     }

@@ -139,7 +139,7 @@ namespace AldaVo.Modeler
             }
 
             // E方向
-            double bodyOverhangE = (m_modelDefinition.LeadSpanD - m_modelDefinition.BodyWidth) / 2;
+            double bodyOverhangE = (m_modelDefinition.LeadSpanD - m_modelDefinition.BodyLength) / 2;
             if (bodyOverhangE > 0)
             {
                 OCCShape pin1 = CreateJPin(
