@@ -34,6 +34,13 @@ namespace AldaVo.Tests
         }
     }
 
+    class PrecisionComparer : IEqualityComparer<double>
+    {
+        public bool Equals(double a, double b) => Math.Round(a - b, 3) == 0;
+
+        public int GetHashCode(double value) => 0;
+    }
+
     static class StepListing
     {
         /// <summary>
@@ -69,6 +76,15 @@ namespace AldaVo.Tests
         public static Part Single(this List<Part> parts, string name)
         {
             return Assert.Single(parts.Named(name));
+        }
+
+        /// <summary>
+        /// Asserts the centre of the white pin-one mark on top of the body: x, y and its height.
+        /// </summary>
+        public static void AssertPinOneMark(this List<Part> parts, double x, double y, double z)
+        {
+            Part mark = Assert.Single(parts, p => p.Name == "" && p.Color.All(c => c == 1.0));
+            Assert.Equal(new[] { x, y, z }, new[] { mark.CenterX, mark.CenterY, mark.Min[2] }, new PrecisionComparer());
         }
 
         private static List<Part> Read(string fileName)
