@@ -232,6 +232,7 @@ namespace IXTEVIO
             argValue = "";
             if (argStr == "") return bRet;
 
+            SetStateFromString(argStr);
             CParameter param = GetStateParameterByName(argName);
             if (param != null)
             {
@@ -240,7 +241,7 @@ namespace IXTEVIO
             }
             return bRet;
         }
-        public static void SetStateParameter(string argStr, string argName, string argValue)
+        public static void SetStateParameter(ref string argStr, string argName, string argValue)
         {
             SetStateFromString(argStr);
             CParameter param = GetStateParameterByName(argName);
@@ -250,7 +251,7 @@ namespace IXTEVIO
                 param.SetValue(argValue);
             argStr = GetStateToString();
         }
-        public static void SetStateRemoveParameter(string argStr, string argName)
+        public static void SetStateRemoveParameter(ref string argStr, string argName)
         {
             SetStateFromString(argStr);
             SetStateRemoveByName(argName);
