@@ -98,10 +98,10 @@ namespace AldaVo
             double bodyLength = m_modelDefinition.BodyLength;
             double bodyBottomMaxZ;
             double bodyTopMaxZ = (bodyBottomMaxZ = (bodyMaxZ - m_modelDefinition.LeadThickness) / 2);
-            double pad0topPoly5Angle = Math.PI / 30;
-            double pad0topPoly2MinZ = 0.05;
+            double draftAngle = Math.PI / 30;
+            double fillet = 0.05;
 
-            ADOCCWrapper.OCCShape body = CreateSOBaseBody(bodyWidth, bodyLength, bodyBottomMaxZ, m_modelDefinition.LeadThickness, bodyTopMaxZ, pad0topPoly5Angle, pad0topPoly2MinZ);
+            ADOCCWrapper.OCCShape body = CreateSOBaseBody(bodyWidth, bodyLength, bodyBottomMaxZ, m_modelDefinition.LeadThickness, bodyTopMaxZ, draftAngle, fillet);
 
             ADOCCWrapper.Transform transBody = new ADOCCWrapper.Transform();
             transBody.SetTranslate(new ADOCCWrapper.Vec3D(0, 0, m_modelDefinition.StandoffHeight));

@@ -184,16 +184,16 @@ namespace AldaVo.Modeler
         {
             if (m_modelDefinition.LeadThickness == 0)  // can't created shape with 0 thickness
                 m_modelDefinition.LeadThickness = 0.001;
-            OCCShape BBShape = m_shapeManager.CreateBox(m_modelDefinition.LeadLength, m_modelDefinition.LeadWidth, m_modelDefinition.LeadThickness);
-            m_document.AddShape(BBShape, "lead", 0.8, 0.8, 0.8);
+            OCCShape leadShape = m_shapeManager.CreateBox(m_modelDefinition.LeadLength, m_modelDefinition.LeadWidth, m_modelDefinition.LeadThickness);
+            m_document.AddShape(leadShape, "lead", 0.8, 0.8, 0.8);
 
             Transform trsf2 = new Transform();
             trsf2.SetTranslate(new Vec3D(-m_modelDefinition.LeadSpan / 2, -m_modelDefinition.LeadWidth / 2, 0));
-            m_document.AddShape(assembly, BBShape, trsf2);
+            m_document.AddShape(assembly, leadShape, trsf2);
 
             Transform trsf3 = new Transform();
             trsf3.SetTranslate(new Vec3D(m_modelDefinition.LeadSpan / 2 - m_modelDefinition.LeadLength, -m_modelDefinition.LeadWidth / 2, 0));
-            m_document.AddShape(assembly, BBShape, trsf3);
+            m_document.AddShape(assembly, leadShape, trsf3);
         }
     }
 }

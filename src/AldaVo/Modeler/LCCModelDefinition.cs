@@ -4,7 +4,7 @@ namespace AldaVo.Modeler
     {
         private double _bodyWidth;
         private double _bodyLength;
-        private double _packageHeight;
+        private double _standoffHeight;
         private double _height;
         private double _pitch;
         private int _pinCountE;
@@ -25,9 +25,9 @@ namespace AldaVo.Modeler
         {
             get { return _bodyLength; }
         }
-        public double PackageHeight
+        public double StandoffHeight
         {
-            get { return _packageHeight; }
+            get { return _standoffHeight; }
         }
         public double Height
         {
@@ -81,7 +81,7 @@ namespace AldaVo.Modeler
 
             bool bRet = GetParameterAsDouble("BodyWidth", out _bodyWidth);
             bRet = bRet && GetParameterAsDouble("bodyLength", out _bodyLength);
-            bRet = bRet && GetParameterAsDouble("StandoffHeight", out _packageHeight);
+            bRet = bRet && GetParameterAsDouble("StandoffHeight", out _standoffHeight);
             bRet = bRet && GetParameterAsDouble("Height", out _height);
             bRet = bRet && GetParameterAsDouble("Pitch", out _pitch);
             bRet = bRet && GetParameterAsInt("PinCountE", out _pinCountE);

@@ -35,12 +35,12 @@ namespace AldaVo.Modeler
 
         private OCCShape CreatePin(double leadLength)
         {
-            OCCShape pin = m_shapeManager.CreateBox(_modelDefinition.LeadWidth, leadLength, _modelDefinition.PackageHeight);
+            OCCShape pin = m_shapeManager.CreateBox(_modelDefinition.LeadWidth, leadLength, _modelDefinition.StandoffHeight);
 
             OCCShape pinCylinder = m_shapeManager.CreateCylinder(
                 new Point3D(_modelDefinition.LeadWidth / 2, leadLength, 0),
                 _modelDefinition.LeadWidth / 2,
-                new Vec3D(0, 0, _modelDefinition.PackageHeight));
+                new Vec3D(0, 0, _modelDefinition.StandoffHeight));
 
             pin = m_shapeManager.CreateBoolShape(pin, pinCylinder, BooleanOperation.eCut);
 

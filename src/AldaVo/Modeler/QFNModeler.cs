@@ -60,12 +60,12 @@ namespace AldaVo.Modeler
             if (m_modelDefinition.GetHoleHeight() > 0.0 && m_modelDefinition.GetHoleRadius() > 0.0)
             {
                 double toLeft = m_modelDefinition.BodyWidth / 6;
-                double toTop = CalculateMarkToLeft(m_modelDefinition.BodyWidth, toLeft, m_modelDefinition.PinMarkLocation);
-                double toBottom = CalculateMarkToTop(m_modelDefinition.BodyLength, toLeft, m_modelDefinition.PinMarkLocation);
+                double markX = CalculateMarkToLeft(m_modelDefinition.BodyWidth, toLeft, m_modelDefinition.PinMarkLocation);
+                double markY = CalculateMarkToTop(m_modelDefinition.BodyLength, toLeft, m_modelDefinition.PinMarkLocation);
 
 
 
-                Point3D ptHolePos = new Point3D(toTop, m_modelDefinition.BodyLength - toBottom, m_modelDefinition.Height - m_modelDefinition.GetHoleHeight());
+                Point3D ptHolePos = new Point3D(markX, m_modelDefinition.BodyLength - markY, m_modelDefinition.Height - m_modelDefinition.GetHoleHeight());
                 OCCShape cylinder = m_shapeManager.CreateCylinder(ptHolePos, m_modelDefinition.GetHoleRadius(), new Vec3D(0, 0, m_modelDefinition.GetHoleHeight()));
                 
                 if (m_shapeManager.IsValid(cylinder))
@@ -73,7 +73,7 @@ namespace AldaVo.Modeler
                     bodyShape = m_shapeManager.CreateBoolShape(bodyShape, cylinder, BooleanOperation.eCut);
                 }
 
-                Point3D ptTopHoleCircle = new Point3D(toTop, m_modelDefinition.BodyLength - toBottom, m_modelDefinition.Height - m_modelDefinition.GetHoleHeight() + 0.001);
+                Point3D ptTopHoleCircle = new Point3D(markX, m_modelDefinition.BodyLength - markY, m_modelDefinition.Height - m_modelDefinition.GetHoleHeight() + 0.001);
                 OCCShape circle = m_shapeManager.CreateCircle(ptTopHoleCircle, m_modelDefinition.GetHoleRadius(), new Vec3D(0, 0, 1));
                 OCCShape circleFace = m_shapeManager.CreateFace(circle);
                 if (m_document.AddShape(circleFace))
@@ -134,19 +134,19 @@ namespace AldaVo.Modeler
             OCCShape pinHeightFace = CreateRetangleFace(m_modelDefinition.PinHeight, m_modelDefinition.LeadWidth);
             if (m_shapeManager.IsValid(pinHeightFace))
             {
-                Transform pinHeightSum = new Transform();
-                pinHeightSum.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 1, 0), 3 * Math.PI / 2);
-                m_shapeManager.TransformShape(pinHeightFace, pinHeightSum);
+                Transform pinRotation = new Transform();
+                pinRotation.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 1, 0), 3 * Math.PI / 2);
+                m_shapeManager.TransformShape(pinHeightFace, pinRotation);
                 pinHeightFace = m_shapeManager.CreatePrism(pinHeightFace, new Vec3D(-pinHeight, 0, 0));
             }
 
-            OCCShape leadSpans = m_shapeManager.CreateBoolShape(pinLGFace, pinHeightFace, BooleanOperation.eUnion);
+            OCCShape pinShape = m_shapeManager.CreateBoolShape(pinLGFace, pinHeightFace, BooleanOperation.eUnion);
 
-            if (m_shapeManager.IsValid(leadSpans))
+            if (m_shapeManager.IsValid(pinShape))
             {
-                m_document.AddShape(leadSpans);
-                m_document.SetShapeName(leadSpans, "Pin Shape");
-                m_document.SetShapeColor(leadSpans, .8, .8, .8);
+                m_document.AddShape(pinShape);
+                m_document.SetShapeName(pinShape, "Pin Shape");
+                m_document.SetShapeColor(pinShape, .8, .8, .8);
 
                 var endOffset = getEndOverhang(m_modelDefinition.BodyLength, m_modelDefinition.PitchD, m_modelDefinition.LeadWidth, m_modelDefinition.PinCountD);
 
@@ -161,7 +161,7 @@ namespace AldaVo.Modeler
 
                     childTrsf.Multiply(placementTrsf);
 
-                    m_document.AddShape(assembly, leadSpans, childTrsf);
+                    m_document.AddShape(assembly, pinShape, childTrsf);
 
                     Transform rotationLeftSide = new Transform();
                     rotationLeftSide.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI);
@@ -169,7 +169,7 @@ namespace AldaVo.Modeler
                     rotationLeftSide.Multiply(globalTrsf);
                     rotationLeftSide.Multiply(placementTrsf);
 
-                    m_document.AddShape(assembly, leadSpans, rotationLeftSide);
+                    m_document.AddShape(assembly, pinShape, rotationLeftSide);
                 }
 
                 endOffset = getEndOverhang(m_modelDefinition.BodyWidth, m_modelDefinition.PitchE, m_modelDefinition.LeadWidth, m_modelDefinition.PinCountE);
@@ -190,7 +190,7 @@ namespace AldaVo.Modeler
                     transformUpPin.Multiply(rotationUpPin);
 
 
-                    m_document.AddShape(assembly, leadSpans, transformUpPin);
+                    m_document.AddShape(assembly, pinShape, transformUpPin);
 
                     Transform transformDownPin = new Transform();
                     transformDownPin.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI);
@@ -198,7 +198,7 @@ namespace AldaVo.Modeler
                     transformDownPin.Multiply(placement);
                     transformDownPin.Multiply(rotationUpPin);
 
-                    m_document.AddShape(assembly, leadSpans, transformDownPin);
+                    m_document.AddShape(assembly, pinShape, transformDownPin);
                 }
             }
         }

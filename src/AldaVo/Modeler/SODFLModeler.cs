@@ -35,19 +35,19 @@ namespace AldaVo.Modeler
         {
             var bodyHeight = m_modelDefinition.Height - m_modelDefinition.StandoffHeight;
 
-            double topViewSize1 = m_modelDefinition.BodyWidth;
-            double topViewSize2 = m_modelDefinition.BodyLength;
-            double topViewPartialRadiusMax = m_modelDefinition.LeadThickness;
-            double topViewPartialRadiusMin = bodyHeight - topViewPartialRadiusMax;
-            double topViewAngle1 = 0.0;
-            double topViewAngle2 = 0.10471975511965977; // 6 Deg. 
-            double topViewChamfer1 = 0.05;
+            double bodyWidth = m_modelDefinition.BodyWidth;
+            double bodyLength = m_modelDefinition.BodyLength;
+            double midBodyHeight = m_modelDefinition.LeadThickness;
+            double topBodyHeight = bodyHeight - midBodyHeight;
+            double bottomBodyHeight = 0.0;
+            double draftAngle = 0.10471975511965977; // 6 Deg. 
+            double fillet = 0.05;
             
 
-            var bodyShape = CreateSOBaseBody(topViewSize1, topViewSize2,
-                topViewPartialRadiusMin,topViewPartialRadiusMax,
-                topViewAngle1, topViewAngle2,
-                topViewChamfer1);
+            var bodyShape = CreateSOBaseBody(bodyWidth, bodyLength,
+                topBodyHeight,midBodyHeight,
+                bottomBodyHeight, draftAngle,
+                fillet);
 
 
             Transform trsf = new Transform();
