@@ -108,7 +108,7 @@ namespace AldaVo
 
         OCCShape CreateArcPrism(double xSize, double ySize, double zSize)
         {
-            if (!(xSize > 1e-07 && ySize > 1e-07 && zSize > 1e-07))
+            if (!(xSize > Precision.Confusion && ySize > Precision.Confusion && zSize > Precision.Confusion))
                 return null;
 
 
@@ -180,7 +180,7 @@ namespace AldaVo
 
             OCCShape s = null;
 
-            if (thickness > 1e-07)
+            if (thickness > Precision.Confusion)
             {
                 OCCShape p1 = m_shapeManager.CreatePrism(up, new Vec3D(0.0, 0.0, -thickness));
                 OCCShape p2 = m_shapeManager.CreatePrism(w1, new Vec3D(thickness, 0.0, 0.0));
@@ -218,7 +218,7 @@ namespace AldaVo
 
             OCCShape s = null;
 
-            if (thickness > 1e-07)
+            if (thickness > Precision.Confusion)
             {
                 OCCShape p1 = m_shapeManager.CreatePrism(top, new Vec3D(0.0, 0.0, -thickness));
                 OCCShape p2 = m_shapeManager.CreatePrism(w1, new Vec3D(thickness, 0.0, 0.0));
@@ -395,12 +395,10 @@ namespace AldaVo
 
             if (IsConvexS)
             {
-                double p11 = p1;
-                double p21 = p2;
                 double p31 = m_modelDefinition.LeadWidth1 - p3  - (m_modelDefinition.LeadWidth - 2 * p2);
 
                 OCCShape convexLeadT1 = CreateConvexPin(m_modelDefinition.LeadLength, m_modelDefinition.LeadWidth1,
-                m_modelDefinition.Height, m_modelDefinition.LeadThickness, p11, p21, p31);
+                m_modelDefinition.Height, m_modelDefinition.LeadThickness, p1, p2, p31);
                 if (convexLeadT1 != null)
                 {
                     Transform trsf2 = new Transform();
@@ -609,7 +607,7 @@ namespace AldaVo
             m_shapeManager.TransformShape(lead, mr);
             double cylinderR = (m_modelDefinition.LeadWidth - 2 * m_modelDefinition.LeadThickness) / 2;
 
-            if (cylinderR > 1e-07)
+            if (cylinderR > Precision.Confusion)
             {
                 OCCShape cylinder = m_shapeManager.CreateCylinder(cylinderR, m_modelDefinition.Height);
 

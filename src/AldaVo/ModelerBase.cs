@@ -65,7 +65,7 @@ namespace AldaVo
             var ARC_73 = m_shapeManager.CreateEdgeArc(P7, rw, 3 * Math.PI / 2 + angle2, 2 * Math.PI - angle1, new Vec3D(0, -1, 0));
 
             ShapeList edgeList = new ShapeList();
-            if (P6.X() - P1.X() > 1e-7)
+            if (P6.X() - P1.X() > Precision.Confusion)
             {
                 edgeList.Add(ED_12);
             }

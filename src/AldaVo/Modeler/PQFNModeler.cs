@@ -188,7 +188,7 @@ namespace AldaVo.Modeler
             if (m_shapeManager.IsValid(pin))
             {
                 pin = m_shapeManager.CreatePrism(pin, new Vec3D(0, 0, LeadStandOffZ));
-                if (m_modelDefinition.StandoffHeight < 1e-7)
+                if (m_modelDefinition.StandoffHeight < Precision.Confusion)
                 {
                     Transform trsf = new Transform();
                     trsf.SetTranslate(new Vec3D(0, 0, -LeadStandOffZ));
@@ -196,12 +196,11 @@ namespace AldaVo.Modeler
                 }
             }
 
-            OCCShape SinglePin = pin;
-            if (m_shapeManager.IsValid(SinglePin))
+            if (m_shapeManager.IsValid(pin))
             {
-                m_document.AddShape(SinglePin);
-                m_document.SetShapeName(SinglePin, "Pin Shape");
-                m_document.SetShapeColor(SinglePin, 0.8, 0.8, 0.8);
+                m_document.AddShape(pin);
+                m_document.SetShapeName(pin, "Pin Shape");
+                m_document.SetShapeColor(pin, 0.8, 0.8, 0.8);
 
                 // Let D direction
                 {
@@ -214,14 +213,14 @@ namespace AldaVo.Modeler
                         double y = endOverhang + m_modelDefinition.PitchD * i - (m_modelDefinition.LeadWidth) / 2;
                         pinTrsf.SetTranslate(new Vec3D(m_modelDefinition.LeadPullBack, y, 0));
                         transform.Multiply(pinTrsf);
-                        m_document.AddShape(assembly, SinglePin, transform);
+                        m_document.AddShape(assembly, pin, transform);
 
                         // two
                         Transform transform1 = new Transform();
                         transform1.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI);
                         transform1.Multiply(globalTrsf);
                         transform1.Multiply(pinTrsf);
-                        m_document.AddShape(assembly, SinglePin, transform1);
+                        m_document.AddShape(assembly, pin, transform1);
                     }
                 }
 
@@ -240,14 +239,14 @@ namespace AldaVo.Modeler
                         Transform pinTrsfRotate = new Transform();
                         pinTrsfRotate.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI / 2);
                         transform.Multiply(pinTrsfRotate);
-                        m_document.AddShape(assembly, SinglePin, transform);
+                        m_document.AddShape(assembly, pin, transform);
 
                         Transform transform1 = new Transform();
                         transform1.SetRotate(new Point3D(0, 0, 0), new Vec3D(0, 0, 1), Math.PI);
                         transform1.Multiply(globalTrsf);
                         transform1.Multiply(pinTrsf);
                         transform1.Multiply(pinTrsfRotate);
-                        m_document.AddShape(assembly, SinglePin, transform1);
+                        m_document.AddShape(assembly, pin, transform1);
                     }
                 }
             }

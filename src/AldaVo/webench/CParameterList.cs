@@ -209,18 +209,14 @@ namespace IXTEVIO
 
         public static string EncodeParameterString(string argStr)
         {
-            string strTemp = argStr;
-
-            strTemp = argStr.Replace("|", "[]");
+            string strTemp = argStr.Replace("|", "[]");
             strTemp = strTemp.Replace("=", "{}");
 
             return strTemp;
         }
         public string DecodeParameterString(string artStr)
         {
-            string strTemp = artStr;
-
-            strTemp = artStr.Replace("[]", "|");
+            string strTemp = artStr.Replace("[]", "|");
             strTemp = strTemp.Replace("{}", "=");
 
             return strTemp;
