@@ -74,16 +74,16 @@ namespace AldaVo.Modeler
         private void CreatePins()
         {
             //Input 2D Dimensions
-            double innerBentRadius = (m_modelDefinition.LeadSpan - m_modelDefinition.BodyWidth) / 2;
+            double bodyOverhang = (m_modelDefinition.LeadSpan - m_modelDefinition.BodyWidth) / 2;
             double height = m_modelDefinition.Height - m_modelDefinition.StandoffHeight;
             double z_pin = m_modelDefinition.Height - height / 2 + m_modelDefinition.LeadThickness / 2;
             double maxLegInnerFootLength = (m_modelDefinition.LeadLength - m_modelDefinition.LeadThickness * 2) / 2;
-            if (maxLegInnerFootLength <= 0 || z_pin <= 0 || m_modelDefinition.LeadThickness <= 0 || m_modelDefinition.LeadWidth <= 0 || innerBentRadius <= 0)
+            if (maxLegInnerFootLength <= 0 || z_pin <= 0 || m_modelDefinition.LeadThickness <= 0 || m_modelDefinition.LeadWidth <= 0 || bodyOverhang <= 0)
             {
                 return;
             }
 
-            OCCShape mcOCCShape_SinglePin = CreateJPin(innerBentRadius, m_modelDefinition.LeadLength, m_modelDefinition.LeadThickness, m_modelDefinition.LeadWidth, 0, z_pin, maxLegInnerFootLength);
+            OCCShape mcOCCShape_SinglePin = CreateJPin(bodyOverhang, m_modelDefinition.LeadLength, m_modelDefinition.LeadThickness, m_modelDefinition.LeadWidth, 0, z_pin, maxLegInnerFootLength);
             m_document.AddShape(mcOCCShape_SinglePin);
             m_document.SetShapeName(mcOCCShape_SinglePin, "Lead");
             m_document.SetShapeColor(mcOCCShape_SinglePin, 0.8, 0.8, 0.8);
