@@ -127,7 +127,7 @@ namespace AldaVo.Modeler
 
             // Create trimmed pin
             char[] separator = ",".ToCharArray();
-            string[] trimmedPins = m_modelDefinition.TrimmedPins.Split(separator);
+            string[] trimmedPins = m_modelDefinition.TrimmedPins.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             // Make nonexistent pin
             OCCShape hiddenPinShape =
                 m_shapeManager.CreateBox(-length1 / 2, m_modelDefinition.LeadWidth, m_modelDefinition.LeadThickness);
